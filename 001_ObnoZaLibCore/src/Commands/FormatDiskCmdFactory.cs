@@ -1,0 +1,15 @@
+using ObnoZa.Lib.Core.Abstractions.Commands;
+using ObnoZa.Lib.Core.Abstractions.Responses;
+using ObnoZa.Lib.Core.Responses;
+
+namespace ObnoZa.Lib.Core.Commands;
+
+/// <summary>
+/// Asks the device to format its disk; the device's answer is read as a plain OK reply.
+/// </summary>
+public class FormatDiskCmdFactory : AnswerableAtCommandFactory
+{
+    public override string Identifier => "FD";
+
+    public override IResponseFactory<IResponse> CreateResponseFactory() => new OkResFactory();
+}

@@ -1,0 +1,38 @@
+using ObnoZa.Lib.Core.Abstractions.Commands;
+using ObnoZa.Lib.Core.Abstractions.Responses;
+using ObnoZa.Lib.Core.Responses;
+
+namespace ObnoZa.Lib.Core.Commands;
+
+/// <summary>
+/// First step of an upload. It announces the name and size, and the device answers with a continue
+/// reply.
+/// </summary>
+public class InitFileUploadCmdFactory : AnswerableAtCommandFactory
+{
+    private readonly ContinueResFactory _resFactory;
+    private readonly string _fileName;
+    private readonly long _fileSize;
+
+    public InitFileUploadCmdFactory(ContinueResFactory resFactory, string fileName, long fileSize)
+    {
+        _resFactory = resFactory;
+        _fileName = fileName;
+        _fileSize = fileSize;
+    }
+
+    public override string Identifier => "UF";
+
+    private ContinueResFactory ResFactory => _resFactory;
+    
+    private string FileName => _fileName;
+    
+    private long FileSize => _fileSize;
+
+    /// <summary>
+    /// The size is sent as decimal text, for example 2048 bytes becomes "2048".
+    /// </summary>
+    public override ICommand CreateCommand() => AtCommand.Prepare(Identifier, new[] { FileName, Convert.ToString(FileSize)! });
+
+    public override IResponseFactory<IResponse> CreateResponseFactory() => ResFactory;
+}

@@ -1,0 +1,44 @@
+using ObnoZa.Lib.Core.Abstractions.Commands;
+using ObnoZa.Lib.Core.Abstractions.Responses;
+using ObnoZa.Lib.Core.Responses;
+
+namespace ObnoZa.Lib.Core.Commands;
+
+/// <summary>
+/// An upload over the AT channel. It sends the init command, then the data, as one composite
+/// command.
+/// </summary>
+public class UploadFileAtCmdFactory : AnswerableAtCommandFactory
+{
+    private readonly string _fileName;
+    private readonly MemoryStream _data;
+    private readonly ContinueResFactory _continueResFactory;
+    
+    public UploadFileAtCmdFactory(string fileName, MemoryStream data)
+    {
+        _fileName = fileName;
+        _data = data;
+        // A single continue factory is shared by the init step and the final upload result, so
+        // both see the same reply.
+        _continueResFactory = new ContinueResFactory();
+    }
+
+    public override string Identifier => "CompositeUF";
+
+    private string FileName => _fileName;
+    
+    private MemoryStream Data => _data;
+
+    public override ICommand CreateCommand()
+    {
+        var compositeCommands = new List<ICommandFactory>
+        {
+            new InitFileUploadCmdFactory(_continueResFactory, FileName, Data.Length),
+            new SendFileDataCmdFactory(Data)
+        };
+
+        return new CompositeAtCommand(compositeCommands);
+    }
+
+    public override IResponseFactory<IResponse> CreateResponseFactory() => new UploadFileResFactory(_continueResFactory);
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using ObnoZa.Lib.Core.Abstractions.Responses;
+using ObnoZa.Lib.Core.Utils;
+
+namespace ObnoZa.Lib.Core.Responses;
+
+/// <summary>
+/// Holds the full set of lines of a custom light pattern as one result.
+/// </summary>
+public class GetCustomPatternResponse : IResponse
+{
+    public GetCustomPatternResponse(IEnumerable<PatternLine> name)
+    {
+        PatternLines = name;
+    }
+
+    public IEnumerable<PatternLine> PatternLines { get; }
+}
