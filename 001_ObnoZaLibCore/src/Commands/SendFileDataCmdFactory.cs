@@ -25,7 +25,7 @@ public class SendFileDataCmdFactory : AtCommandFactory
 			// Closes the stream, so a second call throws.
 			Data.Close();
 
-			return AtCommand.Prepare(Identifier, [fileContant], compress: false);
+			return AtCommand.Prepare(Identifier, [fileContant], additionalPart: false);
 		}
     }
 }

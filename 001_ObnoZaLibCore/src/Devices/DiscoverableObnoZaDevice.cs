@@ -30,7 +30,7 @@ public class DiscoverableObnoZaDevice : ObnoZaDevice
         cancellationToken.Register(() => { getDeviceNameCompletionSource.TrySetCanceled(); });
 
         GetDeviceNameCmdFactory commandFactory = new();
-        _getDeviceNameResponseFactory = commandFactory.CreateResponseFactory();
+        _getDeviceNameResponseFactory = (GetDeviceNameResFactory)commandFactory.CreateResponseFactory();
         // Subscribed before sending, so a quick reply is not missed.
         _getDeviceNameResponseFactory.ResponseReceived += response =>
         {
