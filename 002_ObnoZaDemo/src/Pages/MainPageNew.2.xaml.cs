@@ -6,11 +6,8 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace ObnoZaDemo.Pages;
 
-[XamlFilePath("Pages/MainPageNew.xaml")]
 public partial class MainPageNew : ContentPage
 {
-	public MainPageNew() => InitializeComponent();
-
 	/// <summary>
 	/// Each Get...Binding returns the value with a flag: (value, true) when a view model is
 	/// present, and default, which is (null or 0, false), when it is not, so a missing view model

@@ -1,10 +1,6 @@
-using ObnoZaDemo.Common.Services;
-using ObnoZaDemo.Converters;
-using ObnoZaDemo.Messages;
 using ObnoZaDemo.Utils;
 using ObnoZaDemo.ViewModel;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Storage;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Controls.Shapes;
 using System.Collections.ObjectModel;

@@ -65,7 +65,7 @@ public partial class ConnectionPageViewModel : ObservableObject
             {
                 // Create a new client every time to permit reliable DNS resolution
                 using var client = new HttpClient();
-                content = await (await client.GetAsync("https://api.vendor.example/versioning/api/obnozademo_YOUR_APP_ID/latest")).Content.ReadAsStringAsync();
+                content = await (await client.GetAsync($"{VendorApi.BaseAddress}/versioning/api/obnozademo_YOUR_APP_ID/latest")).Content.ReadAsStringAsync();
             }
             catch (Exception)
             {

@@ -1,0 +1,9 @@
+namespace ObnoZaDemo;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+    }
+}
