@@ -344,9 +344,9 @@ public class ManagedObnoZaDevice : ObnoZaDevice
                 switch (currentResponseFactory)
                 {
                     case null:
-                        // With no pending command, the rest of the lines in this chunk are
-                        // dropped.
-                        return;
+                        // With no pending command, the rest of the lines in this chunk are only
+                        // offered to the event factories.
+                        continue;
                     case ICompositeAtResponseFactory<IResponse> compositeResponseFactory:
                     {
                         // A composite factory that has already finished is cleared. The line that

@@ -1,5 +1,6 @@
 using ObnoZa.Lib.Core.Abstractions.Commands;
 using ObnoZa.Lib.Core.Abstractions.Responses;
+using ObnoZa.Lib.Core.Devices;
 using ObnoZa.Lib.Core.Responses;
 using ObnoZa.Lib.Core.Utils;
 
@@ -62,6 +63,23 @@ public class ReplyRulesTests
     {
         var factory = new DeleteFileResFactory();
         Assert.Throws<InvalidOperationException>(() => Feed(factory, "OK"));
+    }
+
+    [Fact]
+    public async Task EveryEventOfOneReadIsRaisedWithNoCommandPending()
+    {
+        using var device = new ReadFeeder();
+        var progress = new List<double>();
+        device.FirmwareUpdateProgress += (_, value) => progress.Add(value);
+
+        await device.Feed("+evn:FU,90%\r\n+evn:FU,100%\r\n");
+
+        Assert.Equal([0.9, 1.0], progress);
+    }
+
+    private class ReadFeeder : ManagedObnoZaDevice
+    {
+        public Task Feed(string read) => ProcessData(read);
     }
 
     private static void Feed<T>(ICompositeAtResponseFactory<T> factory, params string[] lines)
