@@ -79,7 +79,7 @@ public partial class ConnectionPageViewModel : ObservableObject
             if (!(parsedContent["message"] == "Successfully got latest version")) return false;
 
             // Example: server "1.2.0" against running 1.1.0 gives CompareTo > 0, so true.
-            return new Version(parsedContent["version"]).CompareTo(currentVersion) > 0;
+            return new Version((string)parsedContent["version"]).CompareTo(currentVersion) > 0;
         }, false);
 
         // Discard of task doesn't matter since it's updating data, even if it gets refreshed it doesn't matter and there's no harmful symbiotic relationship with the code
