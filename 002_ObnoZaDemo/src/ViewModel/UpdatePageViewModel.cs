@@ -120,7 +120,7 @@ public partial class UpdatePageViewModel(IFilePicker filePicker) : ViewModelWith
             await device.ActivateFileStorageScan();
 
             SetStep(3, "Updating the firmware");
-            await updated.Task.WaitAsync(TimeSpan.FromMinutes(5));
+            await updated.Task.WaitAsync(TimeSpan.FromMinutes(2));
 
             StepProgress = 1;
             Finish("The firmware was updated.");

@@ -1,0 +1,63 @@
+using CommunityToolkit.Maui.Views;
+using ObnoZaDemo.Pages;
+using ObnoZaDemo.ViewModel;
+
+namespace ObnoZa.Tests.Demo;
+
+public class ConnectionPageTests
+{
+    /// <summary>
+    /// The view model as the app's services create it, once its first port scan has let go of the
+    /// port.
+    /// </summary>
+    public static async Task<ConnectionPageViewModel> CreateViewModel()
+    {
+        var viewModel = AppHost.Services.GetRequiredService<ConnectionPageViewModel>();
+        await Wait.Until(viewModel, () => viewModel.SelectedPortIndex == 0 && !viewModel.PerformingAction);
+        return viewModel;
+    }
+
+    [Fact]
+    public async Task ConnectOpensTheChosenDeviceAndShowsTheMainPage()
+    {
+        var viewModel = await CreateViewModel();
+        Assert.Equal([TestDevice.Port], viewModel.FoundPorts);
+
+        await viewModel.ConnectCommand.ExecuteAsync(null);
+        var page = (MainPageNew)AppHost.ShownPage();
+
+        var mainViewModel = (MainPageViewModel)page.BindingContext;
+        await mainViewModel.DeviceName!.TaskCompleted;
+        Assert.StartsWith("obnoza-", mainViewModel.DeviceName.Result);
+        await mainViewModel.DisconnectCommand.ExecuteAsync(null);
+    }
+
+    [Fact]
+    public async Task PortThatCannotBeOpenedShowsTheErrorPopup()
+    {
+        var viewModel = await CreateViewModel();
+        viewModel.FoundPorts.Add("/dev/ttyUSB9");
+        viewModel.SelectedPortIndex = 1;
+
+        var connecting = viewModel.ConnectCommand.ExecuteAsync(null);
+        var popup = (ErrorPopup)((ContentPage)Shell.Current.Navigation.ModalStack[^1]).Content;
+        Assert.StartsWith("Could not initialize or open device connection.",
+            ((ErrorPopupViewModel)popup.BindingContext).Message);
+
+        await popup.CloseAsync();
+        await connecting;
+        Assert.Equal([TestDevice.Port], viewModel.FoundPorts);
+    }
+
+    [Fact]
+    public async Task PageInflatesWithItsViewModel()
+    {
+        var page = AppHost.Services.GetRequiredService<ConnectionPage>();
+        var viewModel = (ConnectionPageViewModel)page.BindingContext;
+        await Wait.Until(viewModel, () => viewModel.SelectedPortIndex == 0 && !viewModel.PerformingAction);
+
+        var picker = (Picker)((VerticalStackLayout)((Grid)((ScrollView)page.Content).Content).Children[0]).Children[0];
+        Assert.Equal(0, picker.SelectedIndex);
+        Assert.True(picker.IsEnabled);
+    }
+}
