@@ -613,6 +613,7 @@ public class ManagedObnoZaDevice : ObnoZaDevice
 
     public async Task DeleteFile(string fileName)
     {
+        await DriveName;
         DeleteFileCmdFactory commandFactory = new(fileName);
         await EnqueueCommandAndWait(commandFactory);
     }

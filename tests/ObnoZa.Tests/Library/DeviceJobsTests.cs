@@ -150,6 +150,17 @@ public class DeviceJobsTests
     }
 
     [Fact]
+    public async Task DeleteAsTheFirstFileCallOfADeviceWorks()
+    {
+        File.WriteAllText(OnDrive("first.txt"), "x");
+        using var device = TestDevice.Open();
+
+        await device.DeleteFile("first.txt");
+
+        Assert.False(File.Exists(OnDrive("first.txt")));
+    }
+
+    [Fact]
     public async Task RestartAndFormatDiskLeaveOnlyTheReadme()
     {
         using var device = TestDevice.Open();
