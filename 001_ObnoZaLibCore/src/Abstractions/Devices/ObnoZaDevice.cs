@@ -99,8 +99,9 @@ public class ObnoZaDevice : IObnoZaDevice, IDisposable
     /// </summary>
     protected virtual async void OnDataReceived(object sender, SerialDataReceivedEventArgs args)
     {
-        // Events can still arrive while or after the port closes; those are ignored.
-        if (SerialPort is not { IsOpen: true }) return;
+        // Events can still arrive while or after the port closes, or after an earlier event has
+        // already read their data; those are ignored.
+        if (SerialPort is not { IsOpen: true, BytesToRead: > 0 }) return;
 
         var buf = new byte[512];
         var len = SerialPort.Read(buf, 0, buf.Length);
