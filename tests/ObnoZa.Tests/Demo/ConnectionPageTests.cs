@@ -27,8 +27,10 @@ public class ConnectionPageTests
         var page = (MainPageNew)AppHost.ShownPage();
 
         var mainViewModel = (MainPageViewModel)page.BindingContext;
-        await mainViewModel.DeviceName!.TaskCompleted;
-        Assert.StartsWith("obnoza-", mainViewModel.DeviceName.Result);
+        await MainPageTests.Loaded(mainViewModel);
+        Assert.StartsWith("obnoza-", mainViewModel.DeviceName!.Result);
+        // One more exchange, so that what the page's sliders sent on loading has been answered.
+        await mainViewModel.LoadPatternCommand.ExecuteAsync(null);
         await mainViewModel.DisconnectCommand.ExecuteAsync(null);
     }
 

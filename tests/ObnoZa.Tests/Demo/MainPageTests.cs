@@ -21,10 +21,21 @@ public class MainPageTests : IDisposable
         var viewModel = ActivatorUtilities.CreateInstance<MainPageViewModel>(AppHost.Services, new PickerStandIn(pickedFile));
         viewModel.ApplyQueryAttributes(
             ViewModelWithParam<MainPageNavigationParam>.CreateParameters(new MainPageNavigationParam(_device)));
-        foreach (var task in new[] { viewModel.LedInitTask, viewModel.DisplayBrightnessInitTask, viewModel.FileInitTask,
-                     viewModel.PatternInitTask, viewModel.FreeSpaceInitTask, viewModel.TotalSpaceInitTask })
-            await task!.Task;
+        await Loaded(viewModel);
         return viewModel;
+    }
+
+    /// <summary>
+    /// Waits for everything the page reads from the device when it starts, so that no reply is
+    /// still on its way when a test closes the port.
+    /// </summary>
+    public static async Task Loaded(MainPageViewModel viewModel)
+    {
+        foreach (var task in new[] { viewModel.DeviceName!.Task, viewModel.DeviceId!.Task,
+                     viewModel.DeviceManufacturer!.Task, viewModel.DeviceVersion!.Task, viewModel.LedInitTask!.Task,
+                     viewModel.DisplayBrightnessInitTask!.Task, viewModel.FileInitTask!.Task,
+                     viewModel.PatternInitTask!.Task, viewModel.FreeSpaceInitTask!.Task, viewModel.TotalSpaceInitTask!.Task })
+            await task;
     }
 
     [Fact]
@@ -35,13 +46,12 @@ public class MainPageTests : IDisposable
             ViewModelWithParam<MainPageNavigationParam>.CreateParameters(new MainPageNavigationParam(_device)));
         var page = (MainPageNew)AppHost.ShownPage();
         var viewModel = (MainPageViewModel)page.BindingContext;
+        await Loaded(viewModel);
 
         Assert.Equal("obnoza-standin", await viewModel.DeviceName!.Task);
         Assert.Equal(await _device.GetManufacturer(), await viewModel.DeviceManufacturer!.Task);
         Assert.Equal(await _device.GetId(), await viewModel.DeviceId!.Task);
         Assert.Equal(new Version(0, 9, 0), await viewModel.DeviceVersion!.Task);
-        await viewModel.FreeSpaceInitTask!.Task;
-        await viewModel.TotalSpaceInitTask!.Task;
         Assert.Matches(@"^\d+(\.\d)? [KMGT]?B$", viewModel.FreeSpace);
         Assert.Matches(@"^\d+(\.\d)? [KMGT]?B$", viewModel.TotalSpace);
     }
