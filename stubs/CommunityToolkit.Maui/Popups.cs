@@ -33,9 +33,6 @@ namespace CommunityToolkit.Maui.Views
         private TaskCompletionSource<object?>? _closed;
         private Page? _host;
 
-        /// <summary>The modal page the popup is shown in; null while it is not shown.</summary>
-        internal Page? Host => _host;
-
         internal void Shown(Page host, TaskCompletionSource<object?> closed)
         {
             _host = host;
@@ -56,9 +53,6 @@ namespace CommunityToolkit.Maui.Views
                 await navigation.PopModalAsync();
             closed?.TrySetResult(result);
         }
-
-        /// <summary>Closes the popup without waiting for it; see <see cref="CloseAsync"/>.</summary>
-        public void Close(object? result = null) => _ = CloseAsync(result);
     }
 }
 

@@ -12,7 +12,7 @@ public sealed class NotifyTask : INotifyPropertyChanged
     private NotifyTask(Task task)
     {
         Task = task;
-        TaskCompleted = Watch(task, RaiseCompleted);
+        TaskCompleted = Watch(task, () => Raise(PropertyChanged, this, nameof(IsNotCompleted)));
     }
 
     public event PropertyChangedEventHandler? PropertyChanged;
@@ -24,16 +24,6 @@ public sealed class NotifyTask : INotifyPropertyChanged
     public Task TaskCompleted { get; }
 
     public bool IsNotCompleted => !Task.IsCompleted;
-    public bool IsCompleted => Task.IsCompleted;
-    public bool IsSuccessfullyCompleted => Task.Status == TaskStatus.RanToCompletion;
-    public bool IsFaulted => Task.IsFaulted;
-    public bool IsCanceled => Task.IsCanceled;
-
-    /// <summary>The task's exception once it has faulted, else null.</summary>
-    public AggregateException? Exception => Task.Exception;
-
-    /// <summary>The message of the task's (first inner) exception once it has faulted, else null.</summary>
-    public string? ErrorMessage => Exception?.InnerException?.Message ?? Exception?.Message;
 
     public static NotifyTask Create(Task task) => new(task);
 
@@ -45,35 +35,15 @@ public sealed class NotifyTask : INotifyPropertyChanged
     public static NotifyTask<TResult> Create<TResult>(Func<Task<TResult>> asyncAction, TResult defaultResult = default!)
         => new(asyncAction(), defaultResult);
 
-    private void RaiseCompleted() => Raise(PropertyChanged, this, Task, hasResult: false);
-
     /// <summary>Runs <paramref name="onEnded"/> when the task ends, inline on the completing thread.</summary>
     internal static Task Watch(Task task, Action onEnded)
         => task.ContinueWith(_ => onEnded(), CancellationToken.None,
             TaskContinuationOptions.ExecuteSynchronously, TaskScheduler.Default);
 
-    internal static void Raise(PropertyChangedEventHandler? handler, object sender, Task task, bool hasResult)
+    internal static void Raise(PropertyChangedEventHandler? handler, object sender, params string[] names)
     {
-        if (handler == null) return;
-        void Changed(string name) => handler(sender, new PropertyChangedEventArgs(name));
-
-        Changed(nameof(IsCompleted));
-        Changed(nameof(IsNotCompleted));
-        if (task.IsCanceled)
-        {
-            Changed(nameof(IsCanceled));
-        }
-        else if (task.IsFaulted)
-        {
-            Changed(nameof(IsFaulted));
-            Changed(nameof(Exception));
-            Changed(nameof(ErrorMessage));
-        }
-        else
-        {
-            Changed(nameof(IsSuccessfullyCompleted));
-            if (hasResult) Changed("Result");
-        }
+        foreach (var name in names)
+            handler?.Invoke(sender, new PropertyChangedEventArgs(name));
     }
 }
 
@@ -86,7 +56,8 @@ public sealed class NotifyTask<TResult> : INotifyPropertyChanged
     {
         _defaultResult = defaultResult;
         Task = task;
-        TaskCompleted = NotifyTask.Watch(task, () => NotifyTask.Raise(PropertyChanged, this, Task, hasResult: true));
+        TaskCompleted = NotifyTask.Watch(task,
+            () => NotifyTask.Raise(PropertyChanged, this, nameof(IsNotCompleted), nameof(Result)));
     }
 
     public event PropertyChangedEventHandler? PropertyChanged;
@@ -101,14 +72,4 @@ public sealed class NotifyTask<TResult> : INotifyPropertyChanged
     public TResult Result => Task.Status == TaskStatus.RanToCompletion ? Task.Result : _defaultResult;
 
     public bool IsNotCompleted => !Task.IsCompleted;
-    public bool IsCompleted => Task.IsCompleted;
-    public bool IsSuccessfullyCompleted => Task.Status == TaskStatus.RanToCompletion;
-    public bool IsFaulted => Task.IsFaulted;
-    public bool IsCanceled => Task.IsCanceled;
-
-    /// <summary>The task's exception once it has faulted, else null.</summary>
-    public AggregateException? Exception => Task.Exception;
-
-    /// <summary>The message of the task's (first inner) exception once it has faulted, else null.</summary>
-    public string? ErrorMessage => Exception?.InnerException?.Message ?? Exception?.Message;
 }
