@@ -104,7 +104,16 @@ public class ObnoZaDevice : IObnoZaDevice, IDisposable
         if (SerialPort is not { IsOpen: true, BytesToRead: > 0 }) return;
 
         var buf = new byte[512];
-        var len = SerialPort.Read(buf, 0, buf.Length);
+        int len;
+        try
+        {
+            len = SerialPort.Read(buf, 0, buf.Length);
+        }
+        catch (Exception) when (SerialPort is not { IsOpen: true })
+        {
+            // The port closed while this event was reading.
+            return;
+        }
         var responsePart = Encoding.UTF8.GetString(buf, 0, len);
         CurrentResponse += responsePart;
         
