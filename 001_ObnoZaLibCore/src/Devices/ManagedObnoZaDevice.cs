@@ -245,8 +245,8 @@ public class ManagedObnoZaDevice : ObnoZaDevice
         var watch = Stopwatch.StartNew();
 
         // The timeout covers the whole exchange, including waiting for the response lock. When it
-        // fires, the caller's task is cancelled, and the awaiting line below throws, which the
-        // catch swallows.
+        // fires, the caller's task is cancelled, and the awaiting line below throws; the catch
+        // leaves it cancelled. Any other failure of the command ends the caller's task with it.
         var cancellationTokenSource = new CancellationTokenSource(enqueuedCommand.Timeout);
         var registration = cancellationTokenSource.Token.Register(
             () => enqueuedCommand.CompletionSource.TrySetCanceled());
@@ -294,6 +294,7 @@ public class ManagedObnoZaDevice : ObnoZaDevice
         catch (Exception e)
         {
             Console.WriteLine(e);
+            enqueuedCommand.CompletionSource.TrySetException(e);
         }
 
         registration.Dispose();

@@ -150,6 +150,14 @@ public class DeviceJobsTests
     }
 
     [Fact]
+    public async Task GettingAFileThatIsNotOnTheDriveFailsAndTheNextCommandWorks()
+    {
+        using var device = TestDevice.Open();
+        await Assert.ThrowsAsync<FileNotFoundException>(() => device.GetFile("missing.bin").WaitAsync(TimeSpan.FromSeconds(10)));
+        Assert.Equal("obnoza-standin", await device.GetName());
+    }
+
+    [Fact]
     public async Task DeleteAsTheFirstFileCallOfADeviceWorks()
     {
         File.WriteAllText(OnDrive("first.txt"), "x");
