@@ -28,12 +28,16 @@ public class DeviceJobsTests
         using var device = TestDevice.Open();
         File.WriteAllBytes(OnDrive("storage-test.png"), new byte[10]);
         Directory.CreateDirectory(OnDrive("storage-test"));
+        // Enough names that the file list is longer than one 512-byte read.
+        var longNames = Enumerable.Range(0, 20).Select(i => OnDrive($"storage-test-with-a-long-name-{i:D2}.dat")).ToList();
+        longNames.ForEach(name => File.WriteAllText(name, "x"));
         try
         {
             var total = await device.GetTotalStorageSpace();
             Assert.Equal(new DriveInfo(TestDevice.Drive).TotalSize, total);
             Assert.InRange(await device.GetFreeStorageSpace(), 1, total);
             var files = await device.GetFileList();
+            Assert.Equal(22, files.Count);
             Assert.Equal(new FileInfo(OnDrive("readme.txt")).Length, files["readme.txt"]);
             Assert.Equal(10, files["storage-test.png"]);
             Assert.Equal(["storage-test"], device.GetDirectoryList());
@@ -43,6 +47,7 @@ public class DeviceJobsTests
         {
             File.Delete(OnDrive("storage-test.png"));
             Directory.Delete(OnDrive("storage-test"));
+            longNames.ForEach(File.Delete);
         }
     }
 

@@ -94,8 +94,9 @@ public class ObnoZaDevice : IObnoZaDevice, IDisposable
     }
 
     /// <summary>
-    /// Runs on the port's event thread. It reads at most 512 bytes per event and accumulates text
-    /// until the buffer ends with "\r\n". One event may therefore carry several reply lines.
+    /// Runs on the port's event thread. It reads all the bytes waiting (at least a 512-byte buffer)
+    /// and accumulates text until the buffer ends with "\r\n". One event may therefore carry
+    /// several reply lines.
     /// </summary>
     protected virtual async void OnDataReceived(object sender, SerialDataReceivedEventArgs args)
     {
@@ -103,10 +104,12 @@ public class ObnoZaDevice : IObnoZaDevice, IDisposable
         // already read their data; those are ignored.
         if (SerialPort is not { IsOpen: true, BytesToRead: > 0 }) return;
 
-        var buf = new byte[512];
+        byte[] buf;
         int len;
         try
         {
+            // No further event comes for bytes left unread, so everything waiting is read now.
+            buf = new byte[Math.Max(512, SerialPort.BytesToRead)];
             len = SerialPort.Read(buf, 0, buf.Length);
         }
         catch (Exception) when (SerialPort is not { IsOpen: true })
