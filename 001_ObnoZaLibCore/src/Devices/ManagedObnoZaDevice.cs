@@ -140,6 +140,9 @@ public class ManagedObnoZaDevice : ObnoZaDevice
             new TaskCompletionSource<IResponse?>(TaskCreationOptions.RunContinuationsAsynchronously);
         EnqueuedCommand? enqueuedCommand = null;
         await _commandSemaphore.WaitAsync();
+        // A device that is being disposed sends nothing more, so the command is cancelled at once.
+        if (_commandProcessingCancellationTokenSource.IsCancellationRequested)
+            taskCompletionSource.TrySetCanceled();
         // Only the first queued command of the same factory type is matched, so at most one
         // pending entry per replaceable type is rewritten by each call.
         if (commandFactory.Replaceable)
@@ -659,9 +662,11 @@ public class ManagedObnoZaDevice : ObnoZaDevice
             _commandProcessingCancellationTokenSource.Cancel();
 
             // Completing the waiter under the command lock releases a loop that is parked on an
-            // empty queue, so it can observe the cancellation and exit.
+            // empty queue, so it can observe the cancellation and exit. The commands still queued
+            // are never sent, so their callers are cancelled.
             _commandSemaphore.Wait();
             _newCommandCompletionSource?.TrySetResult(null);
+            _commandQueue.ForEach(eQ => eQ.CompletionSource.TrySetCanceled());
             _commandSemaphore.Release();
 
             if (SerialPort is not null)

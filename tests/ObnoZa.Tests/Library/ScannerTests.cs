@@ -31,6 +31,15 @@ public class ScannerTests
     }
 
     [Fact]
+    public async Task CommandsStillQueuedWhenTheDeviceIsDisposedAreCancelled()
+    {
+        var device = TestDevice.Open();
+        var names = Enumerable.Range(0, 3).Select(_ => device.GetName()).ToList();
+        device.Dispose();
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => names[^1].WaitAsync(TimeSpan.FromSeconds(10)));
+    }
+
+    [Fact]
     public void PortThatDoesNotExistDoesNotOpen()
     {
         using var device = new ManagedObnoZaDevice();
