@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using Microsoft.Maui.Graphics;
+using ObnoZa.Lib.Core.Abstractions.Commands;
+using ObnoZa.Lib.Core.Commands;
 using ObnoZa.Lib.Core.Utils;
 
 namespace ObnoZa.Tests.Library;
@@ -69,6 +71,10 @@ public class DeviceJobsTests
         static string Text(PatternLine l) => $"{l.LedBits},{l.Color.ToHex()},{l.Speed},{l.Delay}";
         Assert.Equal(lines.Select(Text), (await device.GetPattern()).Select(Text));
         await device.PlayPattern(2);
+
+        // A step whose reply is not an AT reply ends on that reply, not on the step's timeout.
+        await new CompositeAtCommand([new CheckFileExistsCmdFactory("readme.txt")]).Execute(device)
+            .WaitAsync(TimeSpan.FromSeconds(2));
     }
 
     [Fact]

@@ -20,7 +20,7 @@ public class CompositeAtCommand(IEnumerable<ICommandFactory> commands) : ICompos
             var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(3));
             var registration = cancellationTokenSource.Token.Register(() => completionSource.TrySetCanceled());
 
-            var responseFactory = commandFactory is AnswerableAtCommandFactory answerableCommandFactory
+            var responseFactory = commandFactory is IAnswerableCommandFactory answerableCommandFactory
                 ? answerableCommandFactory.CreateResponseFactory()
                 : null;
 
