@@ -355,11 +355,11 @@ public class ManagedObnoZaDevice : ObnoZaDevice
                     {
                         // A composite factory that has already finished is cleared. The line that
                         // revealed this is not processed, and the remaining lines in the chunk are
-                        // dropped.
+                        // only offered to the event factories.
                         if (compositeResponseFactory.Completed)
                         {
                             _currentAtCommandResFactory = null;
-                            return;
+                            continue;
                         }
 
                         // Lines the composite factory does not expect are skipped, and it stays
@@ -373,11 +373,11 @@ public class ManagedObnoZaDevice : ObnoZaDevice
                     case not null when !currentResponseFactory.MatchesIdentifier(responseParts.Identifier):
                         continue;
                     // A simple factory takes exactly one matching line and is then cleared. Any
-                    // later lines in the same chunk are not routed.
+                    // later lines in the same chunk are only offered to the event factories.
                     case not null:
                         currentResponseFactory.ProcessResponse(responseParts.Parameters);
                         _currentAtCommandResFactory = null;
-                        return;
+                        continue;
                 }
             }
         }

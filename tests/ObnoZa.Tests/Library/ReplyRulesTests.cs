@@ -66,20 +66,32 @@ public class ReplyRulesTests
     }
 
     [Fact]
-    public async Task EveryEventOfOneReadIsRaisedWithNoCommandPending()
+    public async Task EveryEventOfOneReadIsRaisedWithNoCommandPendingOrAfterAReply()
     {
         using var device = new ReadFeeder();
         var progress = new List<double>();
         device.FirmwareUpdateProgress += (_, value) => progress.Add(value);
 
         await device.Feed("+evn:FU,90%\r\n+evn:FU,100%\r\n");
+        device.Reply = "OK\r\n+evn:FU,10%\r\n";
+        await device.ActivateFileStorageScan();
+        device.Reply = "+FL:a.txt,file,1\r\nOK\r\n";
+        await device.GetFileList();
+        await device.Feed("+evn:FU,20%\r\n+evn:FU,30%\r\n");
 
-        Assert.Equal([0.9, 1.0], progress);
+        Assert.Equal([0.9, 1.0, 0.1, 0.2, 0.3], progress);
     }
 
     private class ReadFeeder : ManagedObnoZaDevice
     {
+        public string Reply = "";
+
         public Task Feed(string read) => ProcessData(read);
+
+        /// <summary>
+        /// The device's reply to anything sent, read in one piece.
+        /// </summary>
+        public override void Send(string data) => _ = ProcessData(Reply);
     }
 
     private static void Feed<T>(ICompositeAtResponseFactory<T> factory, params string[] lines)
