@@ -7,13 +7,13 @@ namespace ObnoZa.Lib.Core;
 
 public class ObnoZaScanner {
 
-    public static Task<List<string>> GetDevices() {
+    public static async Task<List<string>> GetDevices() {
 
         // The parameterless overload caps the whole scan at one second (1000 ms) through a timed
         // token.
-        CancellationTokenSource cts = new (1000);
+        using CancellationTokenSource cts = new (1000);
         var ct = cts.Token;
-        return GetDevices(ct);
+        return await GetDevices(ct);
     }
 
     public static async Task<List<string>> GetDevices(CancellationToken cancellationToken)

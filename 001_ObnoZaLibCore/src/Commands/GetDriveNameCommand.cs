@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using ObnoZa.Lib.Core.Abstractions.Commands;
 using ObnoZa.Lib.Core.Abstractions.Devices;
 using ObnoZa.Lib.Core.Responses;
@@ -28,8 +29,8 @@ public class GetDriveNameCommand : ICommand
             using var streamReader = File.OpenText(readmePath);
             var contents = await streamReader.ReadToEndAsync();
             
-            // A match is a plain substring test against the whole readme text.
-            if (!contents.Contains(_localhost)) continue;
+            // A match is the whole address in the readme text, not the start of a longer one.
+            if (!Regex.IsMatch(contents, $@"\b{Regex.Escape(_localhost)}\b")) continue;
 
             // Every matching drive is reported, not only the first one.
             _responseFactory.ProcessResponse(drive.RootDirectory.FullName);

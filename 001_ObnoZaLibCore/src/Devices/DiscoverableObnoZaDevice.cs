@@ -27,7 +27,7 @@ public class DiscoverableObnoZaDevice : ObnoZaDevice
 
         // Cancelling makes the await below throw TaskCanceledException instead of returning false.
         // With no reply and no cancellation, it never completes.
-        cancellationToken.Register(() => { getDeviceNameCompletionSource.TrySetCanceled(); });
+        using var registration = cancellationToken.Register(() => { getDeviceNameCompletionSource.TrySetCanceled(); });
 
         GetDeviceNameCmdFactory commandFactory = new();
         _getDeviceNameResponseFactory = (GetDeviceNameResFactory)commandFactory.CreateResponseFactory();

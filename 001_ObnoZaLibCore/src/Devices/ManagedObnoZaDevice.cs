@@ -250,7 +250,7 @@ public class ManagedObnoZaDevice : ObnoZaDevice
         // The timeout covers the whole exchange, including waiting for the response lock. When it
         // fires, the caller's task is cancelled, and the awaiting line below throws; the catch
         // leaves it cancelled. Any other failure of the command ends the caller's task with it.
-        var cancellationTokenSource = new CancellationTokenSource(enqueuedCommand.Timeout);
+        using var cancellationTokenSource = new CancellationTokenSource(enqueuedCommand.Timeout);
         var registration = cancellationTokenSource.Token.Register(
             () => enqueuedCommand.CompletionSource.TrySetCanceled());
 

@@ -17,7 +17,7 @@ public class CompositeAtCommand(IEnumerable<ICommandFactory> commands) : ICompos
             var completionSource = new TaskCompletionSource<object?>();
             // Each step waits at most 3 seconds; on timeout the wait is cancelled and the loop
             // moves on.
-            var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(3));
+            using var cancellationTokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(3));
             var registration = cancellationTokenSource.Token.Register(() => completionSource.TrySetCanceled());
 
             var responseFactory = commandFactory is IAnswerableCommandFactory answerableCommandFactory
