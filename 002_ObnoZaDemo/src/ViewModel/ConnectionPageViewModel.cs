@@ -83,7 +83,7 @@ public partial class ConnectionPageViewModel : ObservableObject
         }, false);
 
         // Discard of task doesn't matter since it's updating data, even if it gets refreshed it doesn't matter and there's no harmful symbiotic relationship with the code
-        _ = Task.Run(RefreshList);
+        _ = MainThread.InvokeOnMainThreadAsync(RefreshList);
     }
 
     private bool CanRefresh()

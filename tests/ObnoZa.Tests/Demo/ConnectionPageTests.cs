@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using CommunityToolkit.Maui.Views;
 using ObnoZaDemo.Pages;
 using ObnoZaDemo.ViewModel;
@@ -35,6 +36,24 @@ public class ConnectionPageTests
     }
 
     [Fact]
+    public async Task FirstScanSetsThePortListOnTheThreadThatCreatedTheViewModel()
+    {
+        var uiThread = new UiThread();
+        var changedOn = new List<Thread>();
+        var created = new TaskCompletionSource<ConnectionPageViewModel>();
+        uiThread.Post(_ =>
+        {
+            var viewModel = AppHost.Services.GetRequiredService<ConnectionPageViewModel>();
+            viewModel.PropertyChanged += (_, _) => changedOn.Add(Thread.CurrentThread);
+            created.SetResult(viewModel);
+        }, null);
+        var viewModel = await created.Task;
+        await Wait.Until(viewModel, () => viewModel.SelectedPortIndex == 0 && !viewModel.PerformingAction);
+
+        Assert.All(changedOn, thread => Assert.Same(uiThread.Thread, thread));
+    }
+
+    [Fact]
     public async Task PortThatCannotBeOpenedShowsTheErrorPopup()
     {
         var viewModel = await CreateViewModel();
@@ -61,5 +80,26 @@ public class ConnectionPageTests
         var picker = (Picker)((VerticalStackLayout)((Grid)((ScrollView)page.Content).Content).Children[0]).Children[0];
         Assert.Equal(0, picker.SelectedIndex);
         Assert.True(picker.IsEnabled);
+    }
+
+    /// <summary>
+    /// A platform's UI thread: one thread that runs what is posted to it, in order.
+    /// </summary>
+    private sealed class UiThread : SynchronizationContext
+    {
+        private readonly BlockingCollection<(SendOrPostCallback Callback, object? State)> _work = new();
+        public readonly Thread Thread;
+
+        public UiThread()
+        {
+            Thread = new Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var (callback, state) in _work.GetConsumingEnumerable()) callback(state);
+            }) { IsBackground = true };
+            Thread.Start();
+        }
+
+        public override void Post(SendOrPostCallback d, object? state) => _work.Add((d, state));
     }
 }
