@@ -1,18 +1,14 @@
 using ObnoZa.Lib.Core.Abstractions.Commands;
 
-using System.Text.Json;
-
 namespace ObnoZa.Lib.Core.Commands;
 
 public class SendFileDataCmdFactory : AtCommandFactory
 {
-    private readonly MemoryStream _data;
-
-    public SendFileDataCmdFactory(MemoryStream data) => _data = data;
+    public SendFileDataCmdFactory(MemoryStream data) => Data = data;
 
 	public override string Identifier => "UF";
 
-    private MemoryStream Data => _data;
+    private MemoryStream Data { get; }
 
 	public override ICommand CreateCommand()
     {
@@ -21,11 +17,11 @@ public class SendFileDataCmdFactory : AtCommandFactory
 
 		using (var sr = new StreamReader(Data)) 
 		{
-			string fileContant = sr.ReadToEnd();
+			string fileContent = sr.ReadToEnd();
 			// Closes the stream, so a second call throws.
 			Data.Close();
 
-			return AtCommand.Prepare(Identifier, [fileContant], additionalPart: false);
+			return AtCommand.Prepare(Identifier, [fileContent], additionalPart: false);
 		}
     }
 }

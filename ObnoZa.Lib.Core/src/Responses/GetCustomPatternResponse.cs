@@ -9,9 +9,9 @@ namespace ObnoZa.Lib.Core.Responses;
 /// </summary>
 public class GetCustomPatternResponse : IResponse
 {
-    public GetCustomPatternResponse(IEnumerable<PatternLine> name)
+    public GetCustomPatternResponse(IEnumerable<PatternLine> patternLines)
     {
-        PatternLines = name;
+        PatternLines = patternLines;
     }
 
     public IEnumerable<PatternLine> PatternLines { get; }
