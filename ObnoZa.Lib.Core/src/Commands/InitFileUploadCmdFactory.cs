@@ -10,24 +10,20 @@ namespace ObnoZa.Lib.Core.Commands;
 /// </summary>
 public class InitFileUploadCmdFactory : AnswerableAtCommandFactory
 {
-    private readonly ContinueResFactory _resFactory;
-    private readonly string _fileName;
-    private readonly long _fileSize;
-
     public InitFileUploadCmdFactory(ContinueResFactory resFactory, string fileName, long fileSize)
     {
-        _resFactory = resFactory;
-        _fileName = fileName;
-        _fileSize = fileSize;
+        ResFactory = resFactory;
+        FileName = fileName;
+        FileSize = fileSize;
     }
 
     public override string Identifier => "UF";
 
-    private ContinueResFactory ResFactory => _resFactory;
+    private ContinueResFactory ResFactory { get; }
     
-    private string FileName => _fileName;
+    private string FileName { get; }
     
-    private long FileSize => _fileSize;
+    private long FileSize { get; }
 
     /// <summary>
     /// The size is sent as decimal text, for example 2048 bytes becomes "2048".

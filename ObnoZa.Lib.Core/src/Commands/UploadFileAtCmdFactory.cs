@@ -10,14 +10,12 @@ namespace ObnoZa.Lib.Core.Commands;
 /// </summary>
 public class UploadFileAtCmdFactory : AnswerableAtCommandFactory
 {
-    private readonly string _fileName;
-    private readonly MemoryStream _data;
     private readonly ContinueResFactory _continueResFactory;
     
     public UploadFileAtCmdFactory(string fileName, MemoryStream data)
     {
-        _fileName = fileName;
-        _data = data;
+        FileName = fileName;
+        Data = data;
         // A single continue factory is shared by the init step and the final upload result, so
         // both see the same reply.
         _continueResFactory = new ContinueResFactory();
@@ -25,9 +23,9 @@ public class UploadFileAtCmdFactory : AnswerableAtCommandFactory
 
     public override string Identifier => "CompositeUF";
 
-    private string FileName => _fileName;
+    private string FileName { get; }
     
-    private MemoryStream Data => _data;
+    private MemoryStream Data { get; }
 
     public override ICommand CreateCommand()
     {
