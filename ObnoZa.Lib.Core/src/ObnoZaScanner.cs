@@ -12,8 +12,7 @@ public class ObnoZaScanner {
         // The parameterless overload caps the whole scan at one second (1000 ms) through a timed
         // token.
         using CancellationTokenSource cts = new (1000);
-        var ct = cts.Token;
-        return await GetDevices(ct);
+        return await GetDevices(cts.Token);
     }
 
     public static async Task<List<string>> GetDevices(CancellationToken cancellationToken)
@@ -59,8 +58,7 @@ public class ObnoZaScanner {
 
             cancellationToken.ThrowIfCancellationRequested();
 
-            var result = await device.MatchesObnoZa(cancellationToken);
-            return result;
+            return await device.MatchesObnoZa(cancellationToken);
         }
         catch (Exception)
         {

@@ -38,7 +38,7 @@ public class DiscoverableObnoZaDevice : ObnoZaDevice
             Name = response.Name;
             getDeviceNameCompletionSource.TrySetResult(response.Name.StartsWith("obnoza-"));
         };
-        Abstractions.Commands.ICommand command = new GetDeviceNameCmdFactory().CreateCommand();
+        var command = commandFactory.CreateCommand();
         try
         {
             await command.Execute(this);
@@ -49,9 +49,7 @@ public class DiscoverableObnoZaDevice : ObnoZaDevice
             return false;
         }
 
-        bool matches = await getDeviceNameCompletionSource.Task;
-
-        return matches;
+        return await getDeviceNameCompletionSource.Task;
     }
 
 

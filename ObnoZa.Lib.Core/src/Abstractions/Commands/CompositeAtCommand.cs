@@ -46,7 +46,6 @@ public class CompositeAtCommand(IEnumerable<ICommandFactory> commands) : ICompos
 
             // A fixed 50 ms gap separates every step, including ones without a reply.
             await Task.Delay(TimeSpan.FromMilliseconds(50));
-            continue;
 
             void responseHandler(Abstractions.Responses.IResponse _)
             {
