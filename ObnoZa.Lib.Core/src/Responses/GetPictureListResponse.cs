@@ -3,7 +3,6 @@ using ObnoZa.Lib.Core.Abstractions.Responses;
 
 namespace ObnoZa.Lib.Core.Responses
 {
-    // Response class
     public class GetPictureListResponse : IResponse
     {
         /// <summary>
