@@ -74,42 +74,42 @@ namespace ObnoZaDemo.Utils
                 // back into sector 0.
                 int i = decimal.ToInt32(Math.Floor(h));
                 var f = decimal.Subtract(h, i);
-                var v = decimal.Multiply(fV, decimal.Subtract(decimal.One, fS));
-                var p = decimal.Multiply(fV, decimal.Subtract(decimal.One, decimal.Multiply(fS, f)));
-                var q = decimal.Multiply(fV, decimal.Subtract(decimal.One, decimal.Multiply(fS, decimal.Subtract(decimal.One, f))));
+                var p = decimal.Multiply(fV, decimal.Subtract(decimal.One, fS));
+                var q = decimal.Multiply(fV, decimal.Subtract(decimal.One, decimal.Multiply(fS, f)));
+                var t = decimal.Multiply(fV, decimal.Subtract(decimal.One, decimal.Multiply(fS, decimal.Subtract(decimal.One, f))));
 
                 switch (i)
                 {
                     case 0:
 					case 6:
 						newR = fV;
-                        newG = q;
-                        newB = v;
+                        newG = t;
+                        newB = p;
                         break;
                     case 1:
-                        newR = p;
+                        newR = q;
                         newG = fV;
-                        newB = v;
+                        newB = p;
                         break;
                     case 2:
-                        newR = v;
+                        newR = p;
                         newG = fV;
-                        newB = q;
+                        newB = t;
                         break;
                     case 3:
-                        newR = v;
-                        newG = p;
+                        newR = p;
+                        newG = q;
                         newB = fV;
                         break;
                     case 4:
-                        newR = q;
-                        newG = v;
+                        newR = t;
+                        newG = p;
                         newB = fV;
                         break;
                     case 5:
                         newR = fV;
-                        newG = v;
-                        newB = p;
+                        newG = p;
+                        newB = q;
                         break;
                 }
             }

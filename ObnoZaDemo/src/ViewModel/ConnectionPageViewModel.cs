@@ -163,10 +163,10 @@ public partial class ConnectionPageViewModel : ObservableObject
             }
 
             // 0.8 because versioning system is awful and some devices that got shipped are actually 0.7, even though they're 0.8 at heart)
-            Version latestVersion = new Version(0, 8);
+            Version minimumVersion = new Version(0, 8);
             var deviceVersion = await device.FirmwareVersion;
 
-            if (latestVersion.CompareTo(deviceVersion) > 0)
+            if (minimumVersion.CompareTo(deviceVersion) > 0)
             {
                 await _popupService.ShowPopupAsync<ErrorPopupViewModel>(onPresenting: viewModel => viewModel.ApplyQueryAttributes(ViewModelWithParam<string>.CreateParameters("Devices firmware is outdated and not supported by this version of application. Please update the firmware before attempting to connect.")));
                 device.Dispose();
