@@ -11,10 +11,6 @@ namespace ObnoZaDemo.Utils
 		public virtual TTo To { get; set; }
 		public BindableProperty TargetProperty { get; set; }
 		
-		protected AnimationTriggerAction()
-		{
-		}
-		
 		protected abstract override void Invoke(VisualElement sender);
 	}
 }
